@@ -1,0 +1,79 @@
+using System;
+using LGSE.Graphics;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+namespace AvatarOnslaught
+{
+    /// <summary>
+    /// Shield model that swaps its texture to a splash while beingHit is true.
+    /// </summary>
+    class RiotShield : ModelEntity
+    {
+        Texture2D splash;
+        Texture2D normal;
+        public bool beingHit = false;
+
+        public RiotShield()
+            : base("Weapons/ShieldMesh")
+        {
+            Scale = 0.4f;
+        }
+
+        public override void LoadContent(Game game)
+        {
+            splash = game.Content.Load<Texture2D>("Weapons/ShieldSplash");
+            normal = game.Content.Load<Texture2D>("Weapons/Shield");
+            base.LoadContent(game);
+
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            base.Update(gameTime);
+        }
+
+
+        public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
+        {
+            // Drawn by hand instead of via the base, so the hit texture and camera matrices can be
+            // set per effect.
+            DrawModel(model, modelTransforms, Scale, Rotation, Position);
+           
+        }
+
+        private void DrawModel(Model model, Matrix[] transforms, float scale, Vector3 rotation, Vector3 position)
+        {
+            foreach (ModelMesh mesh in model.Meshes)
+            {
+                foreach (Effect effect2 in mesh.Effects)
+                {
+                    // The cast assumes every mesh effect is a BasicEffect; any other effect type
+                    // throws.
+                    BasicEffect effect = (BasicEffect)effect2;
+                    if (beingHit)
+                    {
+                        effect.Texture = splash;
+                    }
+                    else
+                    {
+                        effect.Texture = normal;
+                    }
+                    effect.PreferPerPixelLighting = false;
+                    // The shared color field tints the shield through the diffuse colour.
+                    effect.DiffuseColor = color;
+                    effect.VertexColorEnabled = false;
+                    
+                    effect.View = Main.Camera.ViewMatrix;
+                    effect.Projection = Main.Camera.ProjectionMatrix;
+
+                    // The bone transform is applied after worldMatrix so each mesh keeps its place
+                    // within the model.
+                    effect.World = worldMatrix * transforms[mesh.ParentBone.Index];
+                }
+
+                mesh.Draw();
+            }
+        }
+    }
+}
