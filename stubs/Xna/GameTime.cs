@@ -1,0 +1,25 @@
+// Stand-in for XNA 3.1's Microsoft.Xna.Framework.GameTime: the game and real clocks of a frame.
+using System;
+
+namespace Microsoft.Xna.Framework
+{
+    public class GameTime
+    {
+        public GameTime()
+        {
+        }
+
+        public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
+        {
+            TotalRealTime = totalRealTime;
+            ElapsedRealTime = elapsedRealTime;
+            TotalGameTime = totalGameTime;
+            ElapsedGameTime = elapsedGameTime;
+        }
+
+        public TimeSpan ElapsedGameTime { get; internal set; }
+        public TimeSpan TotalGameTime { get; internal set; }
+        public TimeSpan ElapsedRealTime { get; internal set; }
+        public TimeSpan TotalRealTime { get; internal set; }
+    }
+}
