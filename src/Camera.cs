@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using LGSE.Helpers;
 using LGSE;
-using LGSE.Graphics;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace AvatarOnslaught

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using AvatarActionGame;
-using AvatarSoundInstance;
 using Microsoft.Xna.Framework.Storage;
 using LGSE.Particles;
 

@@ -7,7 +7,6 @@ using System.IO;
 using Microsoft.Xna.Framework.Content;
 
 using LGSE;
-using LGSE.BaseClasses;
 using Microsoft.Xna.Framework.GamerServices;
 using LGSE.Helpers;
 

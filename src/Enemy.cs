@@ -124,11 +124,11 @@ namespace AvatarOnslaught
             Rotation.Y = 180;
             isAlive = true;
             isVisible = true;
-            if (EnemyType == EnemyType.walker)
+            if (EnemyType == EnemyType.soldier)
             {
                 ChangeAnimation(EnemyAnimation.Walk, true);
                 ChangeTopAnimation(EnemyAnimation.Walk, true);
-                // Walkers and grenaders move at 0.57 to about 0.737 units per second, since
+                // Soldiers and grenaders move at 0.57 to about 0.737 units per second, since
                 // NextDouble()/6 adds up to 1/6.
                 Speed = 0.57f + (float)GameHelper.Random.NextDouble() / 6f;
             }

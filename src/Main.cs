@@ -10,7 +10,6 @@ using LGSE;
 using LGSE.Component;
 
 using System.Diagnostics;
-using AvatarOnslaught.Controller;
 using AvatarOnslaught.Particles;
 
 using LGSE.Helpers;

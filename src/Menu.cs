@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
 using AvatarOnslaught;
 using Microsoft.Xna.Framework;
-using LGSE.Input;
 using Microsoft.Xna.Framework.Input;
 using LGSE.Helpers;
 using Microsoft.Xna.Framework.GamerServices;

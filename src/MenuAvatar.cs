@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using LGSE.BaseClasses;
 using Microsoft.Xna.Framework.GamerServices;
 using System.Collections.ObjectModel;
 

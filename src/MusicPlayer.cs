@@ -1,4 +1,3 @@
-using LGSE.Graphics.Components;
 using Microsoft.Xna.Framework;
 
 namespace AvatarOnslaught

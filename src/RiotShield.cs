@@ -1,5 +1,4 @@
 using System;
-using LGSE.Graphics;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Diagnostics;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Storage;
-using LGSE.Plugins;
 using LGSE.Helpers;
 
 namespace AvatarOnslaught
@@ -190,7 +189,7 @@ namespace AvatarOnslaught
                         if (gamer.IsGuest == false)
                         {
                             //Send this new score to the other live players.
-                            Main.Live.PacketWriter.Write((int)MultiplayerManager.networkCommand.newScore);
+                            Main.Live.PacketWriter.Write((int)Live.NetworkState.sendScores);
                             Main.Live.PacketWriter.Write(gamerTag);
                             Main.Live.PacketWriter.Write(score);
                             gamer.SendData(Main.Live.PacketWriter, Microsoft.Xna.Framework.Net.SendDataOptions.Reliable);

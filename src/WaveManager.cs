@@ -159,7 +159,7 @@ namespace AvatarOnslaught
 				{
 					if (gamer.IsGuest == false)
 					{
-						Main.Live.PacketWriter.Write((int)PacketType.Level);
+						Main.Live.PacketWriter.Write((int)Live.NetworkState.waveNo);
 						Main.Live.PacketWriter.Write(ActiveWave);
 						gamer.SendData(Main.Live.PacketWriter, SendDataOptions.Reliable);
 					}
