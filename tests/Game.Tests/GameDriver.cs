@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using AvatarOnslaught;
 using LGSE.Helpers;
 using Microsoft.Xna.Framework;
@@ -39,6 +40,8 @@ namespace GameTests
             Main.isPaused = false;
             GameHelper.ControllingPlayer = null;
             Settings.Music = Settings.SFX = Settings.Rumble = true;
+            // Enemy lanes and shots are random: a fixed seed makes every run play the same.
+            GameHelper.Random = new Random(1);
             Game = new Main();
         }
 
@@ -83,7 +86,8 @@ namespace GameTests
         /// <summary>Loads, presses Start on pad One and waits for the main menu.</summary>
         public GameDriver ToMenu()
         {
-            StepUntil(() => Main.GameState == GameState.Start && Loaded);
+            WaitForLoading();
+            StepUntil(() => Main.GameState == GameState.Start);
             Press(Buttons.Start);
             StepUntil(() => Main.GameState == GameState.Menu);
             Step();
@@ -99,10 +103,15 @@ namespace GameTests
             return this;
         }
 
-        // The loading thread subscribes to the scoreboard last of all.
-        bool Loaded
+        /// <summary>
+        /// Starts the game and waits for its loading thread, which subscribes to the scoreboard last
+        /// of all, without stepping frames, so loading takes no game time off the trial clock.
+        /// </summary>
+        public void WaitForLoading()
         {
-            get { return Get<Delegate>(Get<object>(Game, "scoreboardMenu"), "Click") != null; }
+            Step();
+            if (!SpinWait.SpinUntil(() => Get<Delegate>(Get<object>(Game, "scoreboardMenu"), "Click") != null, 60000))
+                throw new TimeoutException("loading did not finish");
         }
 
         public Gameplay Gameplay

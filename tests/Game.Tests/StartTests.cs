@@ -1,6 +1,7 @@
 using AvatarOnslaught;
 using LGSE.Helpers;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -23,6 +24,29 @@ namespace GameTests
                 Assert.Contains("\"Play\"", driver.Frame);
                 Assert.Contains("\"Purchase\"", driver.Frame);
                 Assert.Equal("Player A", Main.Live.WorldsBest[0].GamerTag);
+            }
+        }
+
+        [Fact]
+        public void StartOnEmptyPadTakesNoControlUntilItsProfileSignsIn()
+        {
+            using (GameDriver driver = new GameDriver())
+            {
+                driver.StepUntil(() => Main.GameState == GameState.Start);
+                driver.Press(Buttons.Start, PlayerIndex.Two);
+                driver.Step(5);
+
+                Assert.Null(GameHelper.ControllingPlayer);
+                Assert.Equal(GameState.Start, Main.GameState);
+                Assert.Contains("[Menu/Press Start]", driver.Frame);
+
+                // Once a profile signs in on that pad, its Start takes control.
+                SignedInGamer.SignIn(PlayerIndex.Two, "Player Two");
+                driver.Press(Buttons.Start, PlayerIndex.Two);
+                driver.StepUntil(() => Main.GameState == GameState.Menu);
+
+                Assert.Equal(PlayerIndex.Two, GameHelper.ControllingPlayer);
+                Assert.Equal("Player Two", Main.Live.PersonalBest.GamerTag);
             }
         }
     }
