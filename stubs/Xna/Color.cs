@@ -19,11 +19,6 @@ namespace Microsoft.Xna.Framework.Graphics
             packedValue = ((uint)a << 24) | ((uint)r << 16) | ((uint)g << 8) | b;
         }
 
-        public Color(float r, float g, float b)
-            : this(r, g, b, 1f)
-        {
-        }
-
         public Color(float r, float g, float b, float a)
             : this(ToByte(r), ToByte(g), ToByte(b), ToByte(a))
         {
@@ -37,35 +32,21 @@ namespace Microsoft.Xna.Framework.Graphics
         public byte R
         {
             get { return (byte)(packedValue >> 16); }
-            set { packedValue = (packedValue & 0xFF00FFFF) | ((uint)value << 16); }
         }
 
         public byte G
         {
             get { return (byte)(packedValue >> 8); }
-            set { packedValue = (packedValue & 0xFFFF00FF) | ((uint)value << 8); }
         }
 
         public byte B
         {
             get { return (byte)packedValue; }
-            set { packedValue = (packedValue & 0xFFFFFF00) | value; }
         }
 
         public byte A
         {
             get { return (byte)(packedValue >> 24); }
-            set { packedValue = (packedValue & 0x00FFFFFF) | ((uint)value << 24); }
-        }
-
-        public Vector3 ToVector3()
-        {
-            return new Vector3(R / 255f, G / 255f, B / 255f);
-        }
-
-        public Vector4 ToVector4()
-        {
-            return new Vector4(R / 255f, G / 255f, B / 255f, A / 255f);
         }
 
         public static Color White { get { return new Color(255, 255, 255, 255); } }

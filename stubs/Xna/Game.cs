@@ -38,7 +38,7 @@ namespace Microsoft.Xna.Framework
             get { return services; }
         }
 
-        public ContentManager Content { get; set; }
+        public ContentManager Content { get; private set; }
 
         public GraphicsDevice GraphicsDevice
         {
@@ -50,7 +50,7 @@ namespace Microsoft.Xna.Framework
         }
 
         public bool IsFixedTimeStep { get; set; }
-        public TimeSpan TargetElapsedTime { get; set; }
+        public TimeSpan TargetElapsedTime { get; private set; }
 
         public bool ExitRequested { get; private set; }
 
@@ -109,7 +109,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Update(GameTime gameTime)
         {
-            foreach (IUpdateable component in components.Snapshot().OfType<IUpdateable>().OrderBy(c => c.UpdateOrder))
+            foreach (IUpdateable component in components.Snapshot().OfType<IUpdateable>())
             {
                 if (component.Enabled)
                 {
@@ -120,7 +120,7 @@ namespace Microsoft.Xna.Framework
 
         protected virtual void Draw(GameTime gameTime)
         {
-            foreach (IDrawable component in components.Snapshot().OfType<IDrawable>().OrderBy(c => c.DrawOrder))
+            foreach (IDrawable component in components.Snapshot().OfType<IDrawable>())
             {
                 if (component.Visible)
                 {

@@ -12,14 +12,12 @@ namespace Microsoft.Xna.Framework
     public interface IUpdateable
     {
         bool Enabled { get; }
-        int UpdateOrder { get; }
         void Update(GameTime gameTime);
     }
 
     public interface IDrawable
     {
         bool Visible { get; }
-        int DrawOrder { get; }
         void Draw(GameTime gameTime);
     }
 
@@ -38,8 +36,7 @@ namespace Microsoft.Xna.Framework
             get { return game; }
         }
 
-        public bool Enabled { get; set; }
-        public int UpdateOrder { get; set; }
+        public bool Enabled { get; private set; }
 
         public virtual void Initialize()
         {
@@ -59,7 +56,6 @@ namespace Microsoft.Xna.Framework
         }
 
         public bool Visible { get; set; }
-        public int DrawOrder { get; set; }
 
         public GraphicsDevice GraphicsDevice
         {

@@ -1,4 +1,4 @@
-// Stand-in for XNA 3.1's Microsoft.Xna.Framework.GameTime: the game and real clocks of a frame.
+// Stand-in for XNA 3.1's Microsoft.Xna.Framework.GameTime: the game clock of a frame (the real-time arguments are not kept).
 using System;
 
 namespace Microsoft.Xna.Framework
@@ -11,15 +11,11 @@ namespace Microsoft.Xna.Framework
 
         public GameTime(TimeSpan totalRealTime, TimeSpan elapsedRealTime, TimeSpan totalGameTime, TimeSpan elapsedGameTime)
         {
-            TotalRealTime = totalRealTime;
-            ElapsedRealTime = elapsedRealTime;
             TotalGameTime = totalGameTime;
             ElapsedGameTime = elapsedGameTime;
         }
 
-        public TimeSpan ElapsedGameTime { get; internal set; }
-        public TimeSpan TotalGameTime { get; internal set; }
-        public TimeSpan ElapsedRealTime { get; internal set; }
-        public TimeSpan TotalRealTime { get; internal set; }
+        public TimeSpan ElapsedGameTime { get; private set; }
+        public TimeSpan TotalGameTime { get; private set; }
     }
 }

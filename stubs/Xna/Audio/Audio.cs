@@ -6,14 +6,12 @@ namespace Microsoft.Xna.Framework.Audio
 {
     public enum AudioStopOptions
     {
-        AsAuthored,
         Immediate
     }
 
     public enum SoundState
     {
         Playing,
-        Paused,
         Stopped
     }
 
@@ -145,11 +143,6 @@ namespace Microsoft.Xna.Framework.Audio
         public void Play()
         {
             playing = true;
-        }
-
-        public void Stop()
-        {
-            playing = false;
         }
     }
 }

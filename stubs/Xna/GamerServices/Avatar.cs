@@ -14,11 +14,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public enum AvatarBone
     {
-        Root = 0,
-        BackLower = 1,
-        LegLeft = 2,
-        LegRight = 3,
-        BackUpper = 4
+        BackLower = 1
     }
 
     public struct AvatarExpression

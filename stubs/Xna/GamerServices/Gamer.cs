@@ -8,15 +8,11 @@ namespace Microsoft.Xna.Framework.GamerServices
 {
     public enum GamerPresenceMode
     {
-        None,
         BattlingPCs
     }
 
     public enum MessageBoxIcon
     {
-        None,
-        Error,
-        Warning,
         Alert
     }
 
@@ -37,7 +33,7 @@ namespace Microsoft.Xna.Framework.GamerServices
             Gamertag = gamertag;
         }
 
-        public string Gamertag { get; internal set; }
+        public string Gamertag { get; private set; }
 
         public static SignedInGamerCollection SignedInGamers
         {

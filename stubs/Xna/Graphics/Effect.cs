@@ -20,7 +20,7 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return parameters; }
         }
 
-        public EffectTechnique CurrentTechnique { get; set; }
+        public EffectTechnique CurrentTechnique { get; private set; }
 
         public void Begin()
         {

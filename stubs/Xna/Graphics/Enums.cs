@@ -8,7 +8,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public enum MultiSampleType
     {
-        None = 0,
     }
 
     public enum RenderTargetUsage

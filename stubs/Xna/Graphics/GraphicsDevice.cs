@@ -84,9 +84,9 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class PresentationParameters
     {
-        public SurfaceFormat BackBufferFormat { get; set; }
-        public MultiSampleType MultiSampleType { get; set; }
-        public int MultiSampleQuality { get; set; }
+        public SurfaceFormat BackBufferFormat { get; }
+        public MultiSampleType MultiSampleType { get; }
+        public int MultiSampleQuality { get; }
     }
 
     // The render states are kept but change nothing.

@@ -14,7 +14,7 @@ namespace Microsoft.Xna.Framework.Graphics
             LineSpacing = 32;
         }
 
-        public int LineSpacing { get; set; }
+        public int LineSpacing { get; private set; }
 
         public Vector2 MeasureString(string text)
         {

@@ -8,15 +8,8 @@ namespace Microsoft.Xna.Framework.Input
     {
         DPadUp = 1,
         DPadDown = 2,
-        DPadLeft = 4,
-        DPadRight = 8,
         Start = 16,
         Back = 32,
-        LeftStick = 64,
-        RightStick = 128,
-        LeftShoulder = 256,
-        RightShoulder = 512,
-        BigButton = 2048,
         A = 4096,
         B = 8192,
         X = 16384,
@@ -48,35 +41,13 @@ namespace Microsoft.Xna.Framework.Input
             this.buttons = buttons;
         }
 
-        public ButtonState A { get { return Get(Buttons.A); } }
-        public ButtonState B { get { return Get(Buttons.B); } }
         public ButtonState X { get { return Get(Buttons.X); } }
-        public ButtonState Y { get { return Get(Buttons.Y); } }
-        public ButtonState Start { get { return Get(Buttons.Start); } }
         public ButtonState Back { get { return Get(Buttons.Back); } }
 
         private ButtonState Get(Buttons button)
         {
             return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
         }
-    }
-
-    public struct GamePadDPad
-    {
-        private ButtonState up, down, left, right;
-
-        public GamePadDPad(ButtonState upValue, ButtonState downValue, ButtonState leftValue, ButtonState rightValue)
-        {
-            up = upValue;
-            down = downValue;
-            left = leftValue;
-            right = rightValue;
-        }
-
-        public ButtonState Up { get { return up; } }
-        public ButtonState Down { get { return down; } }
-        public ButtonState Left { get { return left; } }
-        public ButtonState Right { get { return right; } }
     }
 
     public struct GamePadThumbSticks
@@ -131,15 +102,6 @@ namespace Microsoft.Xna.Framework.Input
 
         public GamePadButtons Buttons { get { return new GamePadButtons(buttons); } }
 
-        public GamePadDPad DPad
-        {
-            get
-            {
-                return new GamePadDPad(Get(Input.Buttons.DPadUp), Get(Input.Buttons.DPadDown),
-                    Get(Input.Buttons.DPadLeft), Get(Input.Buttons.DPadRight));
-            }
-        }
-
         public GamePadThumbSticks ThumbSticks { get { return thumbSticks; } }
         public GamePadTriggers Triggers { get { return triggers; } }
         public bool IsConnected { get { return isConnected; } }
@@ -153,11 +115,6 @@ namespace Microsoft.Xna.Framework.Input
         public bool IsButtonUp(Buttons button)
         {
             return (AllButtons() & button) == 0;
-        }
-
-        private ButtonState Get(Buttons button)
-        {
-            return (buttons & button) != 0 ? ButtonState.Pressed : ButtonState.Released;
         }
 
         private Buttons AllButtons()

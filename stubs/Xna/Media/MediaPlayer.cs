@@ -3,9 +3,7 @@ namespace Microsoft.Xna.Framework.Media
 {
     public enum MediaState
     {
-        Stopped,
-        Playing,
-        Paused
+        Stopped
     }
 
     public static class MediaPlayer

@@ -6,16 +6,12 @@ namespace Microsoft.Xna.Framework.Net
 {
     public enum NetworkSessionType
     {
-        Local,
-        SystemLink,
-        PlayerMatch,
-        Ranked
+        PlayerMatch
     }
 
     public enum NetworkSessionState
     {
         Lobby,
-        Playing,
         Ended
     }
 
@@ -23,18 +19,14 @@ namespace Microsoft.Xna.Framework.Net
     {
         ClientSignedOut,
         HostEndedSession,
-        RemovedByHost,
-        Disconnected
+        RemovedByHost
     }
 
     [Flags]
     public enum SendDataOptions
     {
-        None = 0,
         Reliable = 1,
-        InOrder = 2,
-        ReliableInOrder = 3,
-        Chat = 4
+        ReliableInOrder = 3
     }
 
     public class NetworkSessionProperties

@@ -37,27 +37,6 @@ namespace Microsoft.Xna.Framework.Net
 
         public GamerCollection<LocalNetworkGamer> LocalGamers { get; private set; }
 
-        public GamerCollection<NetworkGamer> AllGamers
-        {
-            get
-            {
-                List<NetworkGamer> all = new List<NetworkGamer>();
-                foreach (NetworkSession member in Members)
-                {
-                    foreach (LocalNetworkGamer gamer in member.localGamers)
-                    {
-                        all.Add(SeenAs(gamer));
-                    }
-                }
-                return new GamerCollection<NetworkGamer>(all);
-            }
-        }
-
-        public bool IsHost
-        {
-            get { return shared != null && shared.Host.Session == this; }
-        }
-
         public NetworkSessionState SessionState
         {
             get { return state; }

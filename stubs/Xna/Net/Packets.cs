@@ -11,11 +11,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
-        }
-
         // Used by SendData: the packet's bytes, then the writer is empty again.
         internal byte[] TakeData()
         {
@@ -32,11 +27,6 @@ namespace Microsoft.Xna.Framework.Net
         public PacketReader()
             : base(new MemoryStream())
         {
-        }
-
-        public int Length
-        {
-            get { return (int)BaseStream.Length; }
         }
 
         // Used by ReceiveData: the reader now reads this packet from its start.
