@@ -84,7 +84,7 @@ namespace AvatarOnslaught
             continueButton.Update(gameTime);
             base.Update(gameTime);
 
-            if (Main.Input.IsNewButtonPress(Buttons.A, (PlayerIndex?)GameHelper.ControllingPlayer.Value))
+            if (Main.Input.IsNewButtonPress(Buttons.A, GameHelper.ControllingPlayer))
                 Click(this);
         }
 
