@@ -14,6 +14,7 @@ namespace GameTests
         {
             using (GameDriver driver = new GameDriver())
             {
+                driver.WaitForLoading();
                 driver.StepUntil(() => Main.GameState == GameState.Start);
                 driver.Step(5);
                 Assert.Contains("[Menu/Press Start]", driver.Frame);
@@ -32,6 +33,7 @@ namespace GameTests
         {
             using (GameDriver driver = new GameDriver())
             {
+                driver.WaitForLoading();
                 driver.StepUntil(() => Main.GameState == GameState.Start);
                 driver.Press(Buttons.Start, PlayerIndex.Two);
                 driver.Step(5);
