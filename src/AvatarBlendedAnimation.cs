@@ -279,8 +279,7 @@ namespace AvatarOnslaught
             float blendAmount = (float)(blendCurrentTime.TotalSeconds / blendTotalTime.TotalSeconds);
 
             // When the blend finishes, the target becomes the clip in use and the other two slots
-            // are cleared. Only the field of the same kind as the target is reset, so a target of
-            // another kind set earlier stays pending.
+            // are cleared. Play clears the targets of the other kinds, so none stays pending.
             if (blendAmount >= 1)
             {
                 switch (TargetAnimType)
@@ -388,6 +387,8 @@ namespace AvatarOnslaught
 
             // Start blending between the current and new animations.
             targetAnimation = nextAnimation;
+            targetAnimationEx = null;
+            targetCustomAnimation = null;
             targetAnimation.CurrentPosition = TimeSpan.Zero;
 
             blendCurrentTime = TimeSpan.Zero;
@@ -408,6 +409,8 @@ namespace AvatarOnslaught
 
             // Start blending between the current and new animations.
             targetCustomAnimation = nextAnimation;
+            targetAnimation = null;
+            targetAnimationEx = null;
             targetCustomAnimation.CurrentPosition = TimeSpan.Zero;
 
             blendCurrentTime = TimeSpan.Zero;
@@ -428,6 +431,8 @@ namespace AvatarOnslaught
 
             // Start blending between the current and new animations.
             targetAnimationEx = nextAnimation;
+            targetAnimation = null;
+            targetCustomAnimation = null;
             targetAnimationEx.CurrentPosition = TimeSpan.Zero;
 
             blendCurrentTime = TimeSpan.Zero;

@@ -202,8 +202,6 @@ namespace AvatarOnslaught
 
         public void Play(AvatarAnimation nextAnimation)
         {
-            targetCustom = false;
-
             // Asking for the animation already playing does nothing, so it does not restart or
             // blend into itself.
             if (currentAnimation == nextAnimation)
@@ -211,7 +209,9 @@ namespace AvatarOnslaught
                 return;
             }
 
+            targetCustom = false;
             targetAnimation = nextAnimation;
+            targetCustomAnimation = null;
             // The target starts from its beginning and the blend timer restarts, even if a blend
             // was already running.
             targetAnimation.CurrentPosition = TimeSpan.Zero;
@@ -221,14 +221,14 @@ namespace AvatarOnslaught
 
         public void Play(CustomAvatarAnimationPlayer nextAnimation)
         {
-            targetCustom = true;
-
             if (currentCustomAnimation == nextAnimation)
             {
                 return;
             }
 
+            targetCustom = true;
             targetCustomAnimation = nextAnimation;
+            targetAnimation = null;
             targetCustomAnimation.CurrentPosition = TimeSpan.Zero;
 
             blendCurrentTime = TimeSpan.Zero;

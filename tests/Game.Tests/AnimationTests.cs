@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AvatarOnslaught;
 using CustomAvatarAnimation;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
 namespace GameTests
@@ -77,6 +78,53 @@ namespace GameTests
             blend.Update(Ms(100), null, null);
             AssertNear(Raised, blend.BoneTransforms[6]);
             Assert.Equal(run.Length, run.CurrentPosition);
+        }
+
+        [Fact]
+        public void PlayerBlendCutShortByAClipOfAnotherKindLeavesNothingPending()
+        {
+            CustomAvatarAnimationPlayer idle = Clip(1000);
+            CustomAvatarAnimationPlayer run = Clip(1000, Key(6, 400, Raised));
+            AvatarBlendedAnimation blend = new AvatarBlendedAnimation(idle, true);
+
+            blend.Play(new AvatarAnimation(AvatarAnimationPreset.Stand7), true);
+            blend.Update(Ms(50));
+            blend.Play(run, true);
+            blend.Update(Ms(200));
+
+            // The pose keeps following the clip now in use: its key at 400 ms shows.
+            blend.Update(Ms(300));
+            AssertNear(Raised, blend.BoneTransforms[6]);
+        }
+
+        [Fact]
+        public void EnemyBlendTakesClipsOfEitherKindMidBlendAndIgnoresTheCurrentOne()
+        {
+            CustomAvatarAnimationPlayer walk = Clip(1000);
+            CustomAvatarAnimationPlayer run = Clip(300, Key(5, 0, Turned));
+            AvatarAnimation stand = new AvatarAnimation(AvatarAnimationPreset.Stand7);
+            StandardAvatarBlendedAnimation blend = new StandardAvatarBlendedAnimation(walk, true);
+
+            // Custom playing: the current clip asked for again, then a custom clip replacing a
+            // standard target.
+            blend.Play(stand);
+            blend.Play(walk);
+            blend.Update(Ms(100), null, null);
+            blend.Play(run);
+            blend.Update(Ms(250), null, null);
+            blend.Update(Ms(16), null, null);
+            AssertNear(Turned, blend.BoneTransforms[5]);
+
+            // Standard playing: the same, the other way round.
+            blend.Play(stand);
+            blend.Update(Ms(250), null, null);
+            blend.Play(walk);
+            blend.Play(stand);
+            blend.Update(Ms(100), null, null);
+            blend.Play(new AvatarAnimation(AvatarAnimationPreset.Stand3));
+            blend.Update(Ms(250), null, null);
+            blend.Update(Ms(16), null, null);
+            AssertNear(Matrix.Identity, blend.BoneTransforms[5]);
         }
 
         static CustomAvatarAnimationPlayer Clip(int lengthMs, params Keyframe[] keys)
