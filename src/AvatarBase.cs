@@ -27,6 +27,8 @@ namespace AvatarOnslaught
             {
                 avatarDescription = value;
 
+                if (avatarRenderer != null)
+                    avatarRenderer.Dispose();
                 avatarRenderer = new AvatarRenderer(value);
             }
         }

@@ -85,10 +85,10 @@ namespace AvatarOnslaught
 				if (time == 0 && pointsTimer.TransitionPosition == 1f)
 				{
 					Main.DisplayMessage.ShowMessage("Wave x End of Wave Bonus Points", Color.LightYellow);
-					// Example: WaveNum 4 with multiplier 3 gives a total of 400 and adds 1200. The
-					// text shows WaveNum - 1, so it reads "3 x 100 = 400".
+					// Example: WaveNum 4 with multiplier 3 gives a total of 400 and adds 1200; the
+					// text reads "4 x 100 = 400".
 					total = WaveNum * 100;
-					Main.DisplayMessage.ShowMessage((WaveNum - 1) + " x 100 = " + total, Color.Yellow);
+					Main.DisplayMessage.ShowMessage(WaveNum + " x 100 = " + total, Color.Yellow);
 					pointsTimer.TransitionPosition = 0f;
 					time++;
 				}

@@ -213,6 +213,7 @@ namespace AvatarOnslaught
 
                 if (Settings.SFX)
                 {
+                    instThunder.Volume = 1f;
                     if (line.alpha > 0.3f)
                         heartbeat.Volume = 1f;
                     else

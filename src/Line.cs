@@ -68,7 +68,7 @@ namespace AvatarOnslaught
                     eff.VertexColorEnabled = false;
                     eff.View = Main.Camera.ViewMatrix;
                     eff.Projection = Main.Camera.ProjectionMatrix;
-                    eff.World = worldMatrix * modelTransforms[mesh.ParentBone.Index];
+                    eff.World = modelTransforms[mesh.ParentBone.Index] * worldMatrix;
                 }
                 mesh.Draw();
             }

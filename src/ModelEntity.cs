@@ -50,7 +50,7 @@ namespace AvatarOnslaught
             {
                 foreach (BasicEffect effect in mesh.Effects)
                 {
-                    effect.World = worldMatrix * modelTransforms[mesh.ParentBone.Index];
+                    effect.World = modelTransforms[mesh.ParentBone.Index] * worldMatrix;
                     effect.View = Main.Camera.ViewMatrix;
                     effect.Projection = Main.Camera.ProjectionMatrix;
                     effect.DiffuseColor = color;

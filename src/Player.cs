@@ -118,8 +118,12 @@ namespace AvatarOnslaught
             Lives = 3;
             Score = 0;
             Multiplier = 1;
+            Shots = 0;
+            Hits = 0;
             BulletNum = 0;
             reloading = false;
+            reloadTime = 0;
+            timeBetweenShots = 0;
             for (int i = 0; i < fuddGunBullet.Length; i++)
             {
                 fuddGunBullet[i].Reset();
@@ -192,9 +196,8 @@ namespace AvatarOnslaught
 
                         if (Settings.SFX)
                         {
-                            // Next(5) yields 0 to 4, so only the first five of the six loaded
-                            // throw sounds are picked.
-                            sfxThrow[GameHelper.Random.Next(5)].Play();
+                            // Any of the six loaded throw sounds is picked.
+                            sfxThrow[GameHelper.Random.Next(sfxThrow.Length)].Play();
                         }
 
                         // Clip size grows by 2 per ammo level-up, e.g. 10 + 2 * 1 = 12 shots

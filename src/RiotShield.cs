@@ -66,9 +66,9 @@ namespace AvatarOnslaught
                     effect.View = Main.Camera.ViewMatrix;
                     effect.Projection = Main.Camera.ProjectionMatrix;
 
-                    // The bone transform is applied after worldMatrix so each mesh keeps its place
+                    // The bone transform is applied before worldMatrix so each mesh keeps its place
                     // within the model.
-                    effect.World = worldMatrix * transforms[mesh.ParentBone.Index];
+                    effect.World = transforms[mesh.ParentBone.Index] * worldMatrix;
                 }
 
                 mesh.Draw();

@@ -29,6 +29,7 @@ namespace AvatarOnslaught
 		public void Reset()
 		{
 			this.timer = 0;
+			this.direction = true;
 			this.isEnabled = true;
 		}
 

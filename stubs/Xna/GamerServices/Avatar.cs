@@ -47,7 +47,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
     }
 
-    public sealed class AvatarRenderer
+    public sealed class AvatarRenderer : IDisposable
     {
         public const int BoneCount = 71;
         public const int BonesPerAvatar = 71;
@@ -137,6 +137,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         public bool IsLoaded
         {
             get { return true; }
+        }
+
+        // Holds nothing to release: the stand-in draws nothing.
+        public void Dispose()
+        {
         }
 
         public ReadOnlyCollection<int> ParentBones
