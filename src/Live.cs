@@ -196,7 +196,7 @@ namespace AvatarOnslaught
                     switch (networkState)
                     {
                         case NetworkState.requestAllScores:
-                            Message = "Sending all the scores to " + gamer.Gamertag;
+                            Message = "Sending all the scores to " + sender.Gamertag;
                             // Each score goes in its own packet, as state, gamertag, points,
                             // matching what the sendScores case reads. SendData flushes the
                             // writer, so packets do not merge.
@@ -373,6 +373,8 @@ namespace AvatarOnslaught
         {
             try
             {
+                if (availableSessions != null)
+                    availableSessions.Dispose();
                 availableSessions = NetworkSession.EndFind(e.AsyncResult);
 
 
@@ -408,7 +410,7 @@ namespace AvatarOnslaught
                             threads.Add(ts);
                             // Stops after the first join attempt so that only one join runs at a
                             // time.
-                            break;
+                            return;
                         }
                     }
                     catch (Exception error)
@@ -416,9 +418,13 @@ namespace AvatarOnslaught
                         Trace.WriteLine("Error " + error);
                     }
                 }
+
+                // Every session found is full: host instead.
+                CreateSession();
             }
             catch (Exception error)
             {
+                Message = "Search Failed " + error.Message;
                 Console.WriteLine("Error: " + error);
                 
                 

@@ -168,7 +168,7 @@ namespace AvatarOnslaught
                 float decal = messages.Count;
 
                 // Add the new message to the collection.
-                messages.Add(new NotificationMessage(message, decal, Color.Black));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), decal, Color.Black));
             }
         }
         public void ShowMessage(string message, Microsoft.Xna.Framework.Graphics.Color color, params object[] parameters)
@@ -179,7 +179,7 @@ namespace AvatarOnslaught
                 float decal = messages.Count;
 
                 // Add the new message to the collection.
-                messages.Add(new NotificationMessage(message, decal, color));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), decal, color));
             }
         }
 

@@ -244,8 +244,7 @@ namespace AvatarOnslaught
                     container = GameHelper.StorageDeviceManager.Device.OpenContainer("AvatarOnslaught");
                     fileName = Path.Combine(container.Path, "Top100.xml");
 
-                    // With no saved file the container is left open. It is disposed only after a
-                    // successful read or on an error.
+                    // The container is disposed after the read, or at once with no saved file.
                     if (File.Exists(fileName))
                     {
                         Trace.WriteLine("Loading: " + fileName);
@@ -253,9 +252,9 @@ namespace AvatarOnslaught
                         XmlSerializer serializer = new XmlSerializer(typeof(Leaderboard));
                         Live.Leaderboard = (Leaderboard)serializer.Deserialize(stream);
                         stream.Close();
-
-                        container.Dispose();
                     }
+
+                    container.Dispose();
                 }
                 catch (Exception e2)
                 {
@@ -280,7 +279,7 @@ namespace AvatarOnslaught
                         }
                     }
 
-                    if (Live.Leaderboard.FriendsBest != null)
+                    if (Live.Leaderboard.TopFriends != null)
                     {
                         Live.FriendsBest = Live.Leaderboard.TopFriends;
                     }
@@ -853,11 +852,10 @@ namespace AvatarOnslaught
 
             // Blend mode None makes the multiplied image fully replace the back buffer instead of
             // blending over the frame it was taken from.
-            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 
-            // The effect begins after SpriteBatch.Begin, and its pass ends only after
-            // SpriteBatch.End flushes the deferred batch, so the quad is drawn with the multiply
-            // shader active.
+            // In immediate mode SpriteBatch sets its own shader at Begin, so the effect begun after
+            // it replaces that shader and the quad is drawn with the multiply shader active.
             multiply.Begin();
             multiply.CurrentTechnique.Passes[0].Begin();
 

@@ -179,7 +179,7 @@ namespace AvatarOnslaught
             {
                 // The new message starts at the row after the last, then slides toward its target.
                 float position = messages.Count;
-                messages.Add(new NotificationMessage(message, position, Color.Black));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), position, Color.Black));
             }
         }
         /// <summary>
@@ -191,7 +191,7 @@ namespace AvatarOnslaught
             {
                 
                 float position = messages.Count;
-                messages.Add(new NotificationMessage(message, position, color));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), position, color));
             }
         }
     }

@@ -76,10 +76,9 @@ namespace AvatarOnslaught
                 // read.
                 int maxItemIndex = Main.Live.WorldsBest.Count - 1;
 
-                // Adds when the list holds at most 100 entries or the score beats the lowest one.
-                // After sorting, anything past 100 is cut, so a low score can be added and dropped
-                // again at once.
-                if (maxItemIndex < 100 ||
+                // Adds when the list holds fewer than 100 entries or the score beats the lowest
+                // one. After sorting, anything past 100 is cut.
+                if (maxItemIndex < 99 ||
                     Main.Live.WorldsBest[maxItemIndex].Points < score)
                 {
                     Main.Live.WorldsBest.Add(newScore);
@@ -172,10 +171,10 @@ namespace AvatarOnslaught
                         break;
                     }
                 }
-
-                //Sort friends list after a new score.
-                Main.Live.FriendsBest = Main.Live.FriendsBest.OrderByDescending(x => x.Points).ToList();
             }
+
+            //Sort friends list after a new score.
+            Main.Live.FriendsBest = Main.Live.FriendsBest.OrderByDescending(x => x.Points).ToList();
 
             // Only a new world or personal best is broadcast. The write order (command, gamertag,
             // score) must match the reader, and a packet goes out from each non-guest local gamer.

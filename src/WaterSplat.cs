@@ -88,7 +88,7 @@ namespace AvatarOnslaught
 
 				Main.Graphics.GraphicsDevice.Textures[1] = overlay;
 
-				spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred,
+				spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate,
 						   SaveStateMode.None);
 
 				if (direction)

@@ -211,16 +211,15 @@ namespace AvatarOnslaught
 
             if (showingWorldsBest)
             {
-                // The scroll range 0-300 is divided by 450, so the list scrolls at most two thirds
-                // of the way. With 26 entries, the full offset is 10 line spacings, and at the
-                // clamp it moves 6.67 of them.
+                // The scroll range 0-300 gives the whole offset. With 26 entries, the full offset
+                // is 10 line spacings.
                 if (Main.Live.WorldsBest.Count > 16)
-                    scrollOffset = new Vector2(0, MathHelper.Lerp(0f, -((Main.Live.WorldsBest.Count - 16) * font.LineSpacing), scrollPos.Y / 450f));
+                    scrollOffset = new Vector2(0, MathHelper.Lerp(0f, -((Main.Live.WorldsBest.Count - 16) * font.LineSpacing), scrollPos.Y / 300f));
             }
             else
             {
                 if (Main.Live.FriendsBest.Count > 16)
-                    scrollOffset = new Vector2(0, MathHelper.Lerp(0f, -((Main.Live.FriendsBest.Count - 16) * font.LineSpacing), scrollPos.Y / 450f));
+                    scrollOffset = new Vector2(0, MathHelper.Lerp(0f, -((Main.Live.FriendsBest.Count - 16) * font.LineSpacing), scrollPos.Y / 300f));
             }
 
             Color textColor = new Color(255, 255, 255, 255);
@@ -236,7 +235,7 @@ namespace AvatarOnslaught
 
             if (posY > 520 && posY < 540)
             {
-                textColor = new Color(255, 255, 255, (byte)MathHelper.SmoothStep(255f, 0f, (posY - 540) / 30));
+                textColor = new Color(255, 255, 255, (byte)MathHelper.SmoothStep(255f, 0f, (posY - 520) / 30));
             }
 
             // The signed-in player's own row is shown in yellow and keeps the faded alpha.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using AvatarOnslaught;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -248,6 +249,11 @@ namespace GameTests
                 driver.Player.Score = 48001;
                 driver.Step(10);
                 Assert.Contains("\"You just overtook Player A\"", driver.Frame);
+
+                // A notice given as a format and its arguments shows the formatted text.
+                Main.LiveDisplayMessage.ShowMessage("{0} just got to wave {1}", Color.Yellow, "Remote Two", 9);
+                driver.Step();
+                Assert.Contains("\"Remote Two just got to wave 9\"", driver.Frame);
             }
         }
 

@@ -114,6 +114,10 @@ namespace GameTests
                 Assert.Equal(6000, Main.Live.MyFriendsBest.Points);
                 Assert.Equal(new[] { "Buddy", "Player One" }, Main.Live.FriendsBest.Select(s => s.GamerTag));
                 Assert.Equal(new[] { 6000, 4000 }, Main.Live.FriendsBest.Select(s => s.Points));
+
+                // The player's own new best moves up the friends list too.
+                scores.AddScore("Player One", 8000);
+                Assert.Equal(new[] { "Player One", "Buddy" }, Main.Live.FriendsBest.Select(s => s.GamerTag));
             }
         }
     }

@@ -71,9 +71,10 @@ namespace GameTests
                 Assert.Contains("\"1.\" \"Net Top\" \"90000\"", driver.Frame);
                 Assert.Contains("[Menu/ViewFriendsBest]", driver.Frame);
 
-                // 18 rows, 16 fit: holding the right stick down moves the list up past the first row.
+                // 18 rows, 16 fit: holding the right stick down moves the list up by the two extra rows.
                 Stick(driver, new Vector2(0, -1), 90);
                 Assert.DoesNotContain("\"1.\"", driver.Frame);
+                Assert.DoesNotContain("\"2.\"", driver.Frame);
                 Stick(driver, new Vector2(0, 1), 90);
                 Assert.Contains("\"1.\"", driver.Frame);
 
