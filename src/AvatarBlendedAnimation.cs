@@ -316,20 +316,20 @@ namespace AvatarOnslaught
             // are recombined. Any scale or shear in the source matrices is not carried over.
             for (int i = 0; i < avatarBones.Length; i++)
             {
-                Quaternion f = Quaternion.CreateFromRotationMatrix(from[i]);
-                Quaternion t = Quaternion.CreateFromRotationMatrix(to[i]);
-                Quaternion nq;
-                Quaternion.Slerp(ref f, ref t, blendAmount,out nq);
+                Quaternion fromRotation = Quaternion.CreateFromRotationMatrix(from[i]);
+                Quaternion toRotation = Quaternion.CreateFromRotationMatrix(to[i]);
+                Quaternion blendedRotation;
+                Quaternion.Slerp(ref fromRotation, ref toRotation, blendAmount,out blendedRotation);
 
-                Vector3 flv = from[i].Translation;
-                Vector3 fl = to[i].Translation;
+                Vector3 fromTranslation = from[i].Translation;
+                Vector3 toTranslation = to[i].Translation;
 
 
-                Vector3 fv;
-                Vector3.Lerp(ref flv, ref fl, blendAmount, out fv);
+                Vector3 blendedTranslation;
+                Vector3.Lerp(ref fromTranslation, ref toTranslation, blendAmount, out blendedTranslation);
 
-                    avatarBones[i] =  Matrix.CreateFromQuaternion(nq)
-                                            * Matrix.CreateTranslation(fv);
+                    avatarBones[i] =  Matrix.CreateFromQuaternion(blendedRotation)
+                                            * Matrix.CreateTranslation(blendedTranslation);
             }
 
             // The second motion is applied after the blend, so its bones are not blended in over

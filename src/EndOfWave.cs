@@ -95,9 +95,9 @@ namespace AvatarOnslaught
 				if (time == 1 && pointsTimer.TransitionPosition == 1f)
 				{
 					Main.DisplayMessage.ShowMessage("Multiplier x Wave Bonus", Color.LightYellow);
-					int t2 = Multiplier * total;
-					Main.DisplayMessage.ShowMessage(Multiplier + " x " + total + " = " + t2, Color.Yellow);
-					score += t2;
+					int bonus = Multiplier * total;
+					Main.DisplayMessage.ShowMessage(Multiplier + " x " + total + " = " + bonus, Color.Yellow);
+					score += bonus;
 					pointsTimer.TransitionPosition = 0f;
 					time++;
 				}

@@ -50,7 +50,7 @@ namespace AvatarOnslaught
         /// Call every frame: repairTime also decays when X is released, so progress drains rather
         /// than resetting instantly.
         /// </summary>
-        public void Update(Sandbags sanbag, Player player, GameTime gameTime)
+        public void Update(Sandbags sandbag, Player player, GameTime gameTime)
         {
 
             pos.Y = 567;
@@ -58,7 +58,7 @@ namespace AvatarOnslaught
             {
 
                 // Ten bags is the cap; at 10 or more the prompt hides and holding X does nothing.
-                if (sanbag.numBags < 10)
+                if (sandbag.numBags < 10)
                 {
                     isVisible = true;
                     repair.Update(gameTime);
@@ -70,7 +70,7 @@ namespace AvatarOnslaught
                     {
                         isRepairing = true;
                         repairTime = repairTime + (float)gameTime.ElapsedGameTime.TotalSeconds;
-                        numBags = sanbag.numBags;
+                        numBags = sandbag.numBags;
 
                         // Half a second of holding adds one bag, then the timer restarts for the
                         // next one.
@@ -79,7 +79,7 @@ namespace AvatarOnslaught
                             repairTime = 0;
                             isRepairing = false;
 
-                            sanbag.numBags++;
+                            sandbag.numBags++;
                             if(Settings.SFX)
                                 sfxRepair.Play();
                                

@@ -68,41 +68,41 @@ namespace AvatarOnslaught
         /// </summary>
         protected BoundingBox recalculateBoundingBox(Vector3 point1, Vector3 point2)
         {
-            Vector3 vector3 = Vector3.Transform(point1, WorldMatrix);
-            Vector3 vector31 = Vector3.Transform(point2, WorldMatrix);
-            Vector3 vector32 = vector3;
+            Vector3 min = Vector3.Transform(point1, WorldMatrix);
+            Vector3 max = Vector3.Transform(point2, WorldMatrix);
+            Vector3 originalMin = min;
 
-            if (vector31.X < vector3.X)
+            if (max.X < min.X)
             {
-                vector3.X = vector31.X;
+                min.X = max.X;
             }
 
-            if (vector31.Y < vector3.Y)
+            if (max.Y < min.Y)
             {
-                vector3.Y = vector31.Y;
+                min.Y = max.Y;
             }
 
-            if (vector31.Z < vector3.Z)
+            if (max.Z < min.Z)
             {
-                vector3.Z = vector31.Z;
+                min.Z = max.Z;
             }
 
-            if (vector31.X < vector32.X)
+            if (max.X < originalMin.X)
             {
-                vector31.X = vector32.X;
+                max.X = originalMin.X;
             }
 
-            if (vector31.Y < vector32.Y)
+            if (max.Y < originalMin.Y)
             {
-                vector31.Y = vector32.Y;
+                max.Y = originalMin.Y;
             }
 
-            if (vector31.Z < vector32.Z)
+            if (max.Z < originalMin.Z)
             {
-                vector31.Z = vector32.Z;
+                max.Z = originalMin.Z;
             }
 
-            return new BoundingBox(vector3, vector31);
+            return new BoundingBox(min, max);
         }
     }
 }

@@ -53,9 +53,9 @@ namespace AvatarOnslaught
             // Dictionary order is not guaranteed, so "first" is just whichever clip enumeration
             // returns first. A model with no clips fails at the lookup below.
             string firstClip = "";
-            foreach (var emp in skinningData.AnimationClips)
+            foreach (var entry in skinningData.AnimationClips)
             {
-                firstClip = emp.Key;
+                firstClip = entry.Key;
                 break;
             }
 

@@ -16,13 +16,13 @@ namespace AvatarOnslaught
 	class WaveManager
 	{
 		/// <summary>
-		/// Custom accessor over the private delegate t; endofgame_Click invokes t directly, so a
-		/// game-over click with no subscriber would throw.
+		/// Custom accessor over the private delegate resetEvent; endofgame_Click invokes it
+		/// directly, so a game-over click with no subscriber would throw.
 		/// </summary>
 		public event FiredEvent ResetEvent
 		{
-			add { t += value; }
-			remove { t -= value; }
+			add { resetEvent += value; }
+			remove { resetEvent -= value; }
 		}
 		public int ActiveWave = 0;
 		/// <summary>
@@ -61,7 +61,7 @@ namespace AvatarOnslaught
 		SoundEffectInstance[] sfxEnemyHit = new SoundEffectInstance[4];
 		SoundEffectInstance sfxSandBag;
 		public delegate void FiredEvent(object sender);
-		FiredEvent t;
+		FiredEvent resetEvent;
 		//Smoke Granades
 		bool isSmokeEnabled = false;
 		SmokeGranade smokeGranade;
@@ -312,7 +312,7 @@ namespace AvatarOnslaught
 		{
 			Main.isGUIShown = true;
 			endofgame.isEnabled = false;
-			t(this);
+			resetEvent(this);
 		}
 
 		/// <summary>
