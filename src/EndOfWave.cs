@@ -20,7 +20,7 @@ namespace AvatarOnslaught
 		SoundEffect sfxSmash;
 		public enum State { WaveBonus, FlyIn, Vibrate, FlyUp }
 		public State state;
-		int time = 0;
+		int step = 0;
 
 		Vector2 randomMovement = new Vector2(0, 0);
 		FadeTimer scaleTimer = new FadeTimer();
@@ -43,7 +43,7 @@ namespace AvatarOnslaught
 			landTimer.TransitionPosition = 0f;
 			alpha = 255;
 			pointsTimer.TransitionPosition = 0f;
-			time = 0;
+			step = 0;
 			total = 0;
 			randomMovement = new Vector2(0, 0);
 			if (Settings.SFX)
@@ -62,7 +62,7 @@ namespace AvatarOnslaught
 				sfxSmash.Play();
 			alpha = 255;
 			pointsTimer.TransitionPosition = 0f;
-			time = 0;
+			step = 0;
 			total = 0;
 		}
 
@@ -80,9 +80,9 @@ namespace AvatarOnslaught
 			if (!isFirstWave)
 			{
 				pointsTimer.UpdateTransition(gameTime, TimeSpan.FromSeconds(.7f), 1);
-				// Each bonus step waits for a full 0.7 s of pointsTimer. The time field counts the
+				// Each bonus step waits for a full 0.7 s of pointsTimer. The step field counts the
 				// steps, and the bonus is added once, at step 1.
-				if (time == 0 && pointsTimer.TransitionPosition == 1f)
+				if (step == 0 && pointsTimer.TransitionPosition == 1f)
 				{
 					Main.DisplayMessage.ShowMessage("Wave x End of Wave Bonus Points", Color.LightYellow);
 					// Example: WaveNum 4 with multiplier 3 gives a total of 400 and adds 1200; the
@@ -90,21 +90,21 @@ namespace AvatarOnslaught
 					total = WaveNum * 100;
 					Main.DisplayMessage.ShowMessage(WaveNum + " x 100 = " + total, Color.Yellow);
 					pointsTimer.TransitionPosition = 0f;
-					time++;
+					step++;
 				}
-				if (time == 1 && pointsTimer.TransitionPosition == 1f)
+				if (step == 1 && pointsTimer.TransitionPosition == 1f)
 				{
 					Main.DisplayMessage.ShowMessage("Multiplier x Wave Bonus", Color.LightYellow);
 					int bonus = Multiplier * total;
 					Main.DisplayMessage.ShowMessage(Multiplier + " x " + total + " = " + bonus, Color.Yellow);
 					score += bonus;
 					pointsTimer.TransitionPosition = 0f;
-					time++;
+					step++;
 				}
 			}
-			if (time == 2 && pointsTimer.TransitionPosition == 1f)
+			if (step == 2 && pointsTimer.TransitionPosition == 1f)
 			{
-				time++;
+				step++;
 			}
 			float offset = 0f;
 			switch (state)

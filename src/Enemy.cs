@@ -33,7 +33,7 @@ namespace AvatarOnslaught
         public bool isAlive = false;
         public EnemyType EnemyType = new EnemyType();
 
-        float timeSpan = 0;
+        float deadTime = 0;
         public BoundingBox HitBox = new BoundingBox();
         public float Speed = 0.7f;
         RiotShield riotShield;
@@ -57,7 +57,7 @@ namespace AvatarOnslaught
 		/// </summary>
 		public int NumberHits = 0;
 
-		TimeSpan animSpeed;
+		TimeSpan animationTime;
         #endregion
 
         #region Methods
@@ -78,7 +78,7 @@ namespace AvatarOnslaught
         /// </summary>
         public void Reset()
         {
-            timeSpan = 0;
+            deadTime = 0;
             Speed = 0.7f;
             isAlive = false;
             isVisible = false;
@@ -318,11 +318,11 @@ namespace AvatarOnslaught
 
                 // The factor of 1 keeps the blended animation at normal speed; raise it to speed
                 // the animation up.
-                animSpeed = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (1f)));
+                animationTime = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (1f)));
 
                 // Bones from BackLower downward take the top animation's transforms, and the rest
                 // follow the current animation.
-                blended.Update(animSpeed, customAnimations[(int)topAnimation].BoneTransforms,
+                blended.Update(animationTime, customAnimations[(int)topAnimation].BoneTransforms,
                     FindInfluencedBones(AvatarBone.BackLower, avatarRenderer.ParentBones));
                 #endregion
             }
@@ -377,15 +377,15 @@ namespace AvatarOnslaught
             {
                 if (!isAlive)
                 {
-                    timeSpan += (float)gameTime.ElapsedGameTime.TotalSeconds;
+                    deadTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
                     // A dead enemy stays visible for 3 seconds, then is hidden and its timer
                     // cleared.
-                    if (timeSpan > 3)
+                    if (deadTime > 3)
                     {
                         // The Y nudge is a single frame's worth, applied once, just as the enemy
                         // is hidden.
                         Position.Y += (float)gameTime.ElapsedGameTime.TotalSeconds * 2;
-                        timeSpan = 0;
+                        deadTime = 0;
                         isVisible = false;
                     }
                 }

@@ -53,23 +53,23 @@ namespace AvatarOnslaught
             lock (syncObject)
             {
                 int index = 0;
-                // decalTo counts the earlier messages still in their show phase; that count is
+                // targetPosition counts the earlier messages still in their show phase; that count is
                 // this message's target row.
-                float decalTo = 0;
+                float targetPosition = 0;
 
                 while (index < messages.Count)
                 {
                     NotificationMessage message = messages[index];
 
-                    // Animate this notification towards its decal position.
-                    float decalDifference = decalTo - message.Position;
+                    // Animate this notification towards its target position.
+                    float positionDifference = targetPosition - message.Position;
 
                     // Eases a fraction of the remaining gap each frame. At 60 fps that is 0.0167 *
                     // 2, or about 3.3%. Math.Min caps the step at 1 so a frame of 0.5 s or longer
                     // snaps to the target instead of overshooting.
                     float lerp = (float)gameTime.ElapsedGameTime.TotalSeconds * 2;
 
-                    message.Position += decalDifference * Math.Min(lerp, 1);
+                    message.Position += positionDifference * Math.Min(lerp, 1);
 
                     // Update the age of this notification, and remove it from
                     // the list once it has faded out completely.
@@ -82,10 +82,10 @@ namespace AvatarOnslaught
                         index++;
 
                         // Messages that have not yet faded out will take up a space
-                        // on the screen, so we update decalTo to make room for this message.
+                        // on the screen, so we update targetPosition to make room for this message.
                         if (message.Age < showTime)
                         {
-                            decalTo++;
+                            targetPosition++;
                         }
                     }
                     else
@@ -128,7 +128,7 @@ namespace AvatarOnslaught
                         alpha = (byte)(255 * alphaTime.TotalSeconds / fadeOutTime.TotalSeconds);
                     }
 
-                    // Animate how much this line is decalted.
+                    // Animate how far down this line is.
                     position.Y = 120 + message.Position * font.LineSpacing * 1;
 
                     Vector2 origin = font.MeasureString(message.Text);
@@ -164,22 +164,22 @@ namespace AvatarOnslaught
         {
             lock (syncObject)
             {
-                // How should the new message be decaled?
-                float decal = messages.Count;
+                // Where should the new message start?
+                float position = messages.Count;
 
                 // Add the new message to the collection.
-                messages.Add(new NotificationMessage(string.Format(message, parameters), decal, Color.Black));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), position, Color.Black));
             }
         }
         public void ShowMessage(string message, Microsoft.Xna.Framework.Graphics.Color color, params object[] parameters)
         {
             lock (syncObject)
             {
-                // How should the new message be decaled?
-                float decal = messages.Count;
+                // Where should the new message start?
+                float position = messages.Count;
 
                 // Add the new message to the collection.
-                messages.Add(new NotificationMessage(string.Format(message, parameters), decal, color));
+                messages.Add(new NotificationMessage(string.Format(message, parameters), position, color));
             }
         }
 

@@ -41,7 +41,7 @@ namespace AvatarOnslaught
 
         private float timeBetweenShots = 0;
         float reloadTime = 0;
-        TimeSpan timeSpan;
+        TimeSpan walkTime;
         bool loadAvatar = false;
         int buttonPressCount;
 
@@ -314,23 +314,23 @@ namespace AvatarOnslaught
                         // Leg playback speed scales with stick deflection: full deflection plays
                         // the walk at double speed. The sign is flipped because TimeSpan ticks
                         // must advance forward.
-                        timeSpan = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (Main.Input.CurrentGamePadStates[(int)GameHelper.ControllingPlayer.Value].ThumbSticks.Left.X * -1f * 2.0f)));
+                        walkTime = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (Main.Input.CurrentGamePadStates[(int)GameHelper.ControllingPlayer.Value].ThumbSticks.Left.X * -1f * 2.0f)));
                     }
                     else
                     {
-                        timeSpan = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (Main.Input.CurrentGamePadStates[(int)GameHelper.ControllingPlayer.Value].ThumbSticks.Left.X * 2.0f)));
+                        walkTime = new TimeSpan((long)(gameTime.ElapsedGameTime.Ticks * (Main.Input.CurrentGamePadStates[(int)GameHelper.ControllingPlayer.Value].ThumbSticks.Left.X * 2.0f)));
                     }
 
                     // While the throw clip is unfinished, the upper body takes its pose. Once
                     // done, it uses the strafe clip matching topAnimation.
                     if (customAnimations[0].CurrentPosition != customAnimations[0].Length)
                     {
-                        blended.Update(timeSpan, customAnimations[0].BoneTransforms,
+                        blended.Update(walkTime, customAnimations[0].BoneTransforms,
                             FindInfluencedBones(AvatarBone.BackLower, avatarRenderer.ParentBones));
                     }
                     else
                     {
-                        blended.Update(timeSpan, customAnimations[(int)topAnimation].BoneTransforms, 
+                        blended.Update(walkTime, customAnimations[(int)topAnimation].BoneTransforms, 
                             FindInfluencedBones(AvatarBone.BackLower, avatarRenderer.ParentBones));
                     }
 

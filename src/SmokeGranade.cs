@@ -20,7 +20,7 @@ namespace AvatarOnslaught
 
         public bool isFinished = false;
 
-        float distance = 0;
+        float rollTime = 0;
 
         public SmokeGranade()
             : base("Weapons/Granade")
@@ -38,7 +38,7 @@ namespace AvatarOnslaught
         {
             this.isFinished = false;
             this.isVisible = true;
-            this.distance = 0;
+            this.rollTime = 0;
 
             this.Position.X = -50;
 
@@ -52,14 +52,14 @@ namespace AvatarOnslaught
 
             // Elapsed time is clamped at 3.5 so the lerp below reaches exactly 0, which marks the
             // grenade finished.
-            this.distance += (float)gameTime.ElapsedGameTime.TotalSeconds;
+            this.rollTime += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            if (distance > 3.5f)
+            if (rollTime > 3.5f)
             {
-                distance = 3.5f;
+                rollTime = 3.5f;
             }
 
-            float speed = MathHelper.Lerp(4, 0, distance / 3.5f);
+            float speed = MathHelper.Lerp(4, 0, rollTime / 3.5f);
 
             if (speed == 0)
             {
@@ -84,7 +84,7 @@ namespace AvatarOnslaught
 
                 Position.Y += velocity * (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-                Rotation.X += (float)gameTime.ElapsedGameTime.TotalSeconds * MathHelper.Lerp(300, 0, distance / 3.5f);
+                Rotation.X += (float)gameTime.ElapsedGameTime.TotalSeconds * MathHelper.Lerp(300, 0, rollTime / 3.5f);
             }
             else
             {

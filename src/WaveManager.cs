@@ -319,7 +319,7 @@ namespace AvatarOnslaught
 		/// Returns the index of a random enemy that is both visible and alive, or -1 if there is
 		/// none; the retry loop ends only because the count check guarantees at least one match.
 		/// </summary>
-		int PickRandomPlayer()
+		int PickRandomEnemy()
 		{
 			int numberAvailable = 0;
 			foreach (Enemy e in enemies)
@@ -411,36 +411,36 @@ namespace AvatarOnslaught
 				timeBetweenSoldierShots += (float)gameTime.ElapsedGameTime.TotalSeconds;
 				// The shot interval drops 0.1 s per wave from 2 s, down to a floor of 0.5 s: wave
 				// 5 gives 1.5 s, and wave 15 or later gives 0.5 s.
-				float decrementer = 2f - (ActiveWave * .1f);
-				if (decrementer < .5f)
-					decrementer = .5f;
-				if (timeBetweenSoldierShots > decrementer)
+				float shotInterval = 2f - (ActiveWave * .1f);
+				if (shotInterval < .5f)
+					shotInterval = .5f;
+				if (timeBetweenSoldierShots > shotInterval)
 				{
 					timeBetweenSoldierShots = 0f;
 					foreach (Bullet bullet in enemyBullets)
 					{
 						if (!bullet.isShooting)
 						{
-							int playerIndex = PickRandomPlayer();
+							int enemyIndex = PickRandomEnemy();
 							// Shields never shoot. At most one enemy acts per interval, because of
 							// the break, and a grenader's turn uses up that interval even if it
 							// throws no smoke.
-							if (playerIndex > -1 && enemies[playerIndex].EnemyType != EnemyType.cannon)
+							if (enemyIndex > -1 && enemies[enemyIndex].EnemyType != EnemyType.cannon)
 							{
-								if (enemies[playerIndex].EnemyType == EnemyType.grenader)
+								if (enemies[enemyIndex].EnemyType == EnemyType.grenader)
 								{
 									// Grenaders throw smoke only while deeper than Z -9, and only
 									// when no smoke is active or in flight.
-									if (enemies[playerIndex].Position.Z < -9f && !isSmokeEnabled && !smokeGranade.isVisible)
+									if (enemies[enemyIndex].Position.Z < -9f && !isSmokeEnabled && !smokeGranade.isVisible)
 									{
 										smokeGranade.Reset();
-										smokeGranade.Position = enemies[playerIndex].Position + new Vector3(-.15f, -.8f, 0f);
+										smokeGranade.Position = enemies[enemyIndex].Position + new Vector3(-.15f, -.8f, 0f);
 									}
 								}
 								else
 								{
-									bullet.Shoot(enemies[playerIndex].Position + new Vector3(-.15f, 0f, 0f), false);
-									enemies[playerIndex].ChangeTopAnimation(EnemyAnimation.Throw, false);
+									bullet.Shoot(enemies[enemyIndex].Position + new Vector3(-.15f, 0f, 0f), false);
+									enemies[enemyIndex].ChangeTopAnimation(EnemyAnimation.Throw, false);
 								}
 								break;
 							}
