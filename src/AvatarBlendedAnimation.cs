@@ -62,7 +62,7 @@ namespace AvatarOnslaught
         public bool isEndOfAnimation { get; set; }
 
         // Current avatar animation state.
-        Matrix[] avatarBones = new Matrix[71];        
+        Matrix[] avatarBones = new Matrix[AvatarRenderer.BoneCount];        
         TimeSpan blendTotalTime = new TimeSpan(0, 0, 0, 0, 200);
 
         AvatarAnimation currentAnimation;

@@ -22,7 +22,7 @@ namespace AvatarOnslaught
 		public State state;
 		int step = 0;
 
-		Vector2 randomMovement = new Vector2(0, 0);
+		Vector2 randomMovement = Vector2.Zero;
 		FadeTimer scaleTimer = new FadeTimer();
 		FadeTimer landTimer = new FadeTimer();
 		float scale = 0f;
@@ -45,7 +45,7 @@ namespace AvatarOnslaught
 			pointsTimer.TransitionPosition = 0f;
 			step = 0;
 			total = 0;
-			randomMovement = new Vector2(0, 0);
+			randomMovement = Vector2.Zero;
 			if (Settings.SFX)
 				sfxSmash.Play();
 		}
@@ -56,7 +56,7 @@ namespace AvatarOnslaught
 			WaveNum = waveNumber;
 			scaleTimer.TransitionPosition = 0f;
 			landTimer.TransitionPosition = 0f;
-			randomMovement = new Vector2(0, 0);
+			randomMovement = Vector2.Zero;
 			state = State.FlyIn;
 			if (Settings.SFX)
 				sfxSmash.Play();

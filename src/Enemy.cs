@@ -247,9 +247,8 @@ namespace AvatarOnslaught
             shadowModel.LoadContent(game);
             shadowModel.Scale = 3.0f;
 
-            // 71 matches the loop bound in BonesToWorldSpace; both must change together.
-            bonesWorldSpace = new List<Matrix>(71);
-            for (int i = 0; i < 71; i++)
+            bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++)
                 bonesWorldSpace.Add(Matrix.Identity);
 
             sfxSmoke = game.Content.Load<SoundEffect>(@"SFX/Smoke_Hiss");
@@ -515,7 +514,7 @@ namespace AvatarOnslaught
             IList<Matrix> bindPose = renderer.BindPose;
             IList<Matrix> animPose = bones;
             IList<int> parentBones = renderer.ParentBones;
-            for (int i = 0; i < 71; i++)
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++)
             {
                 // Parents must come before children in bone order, because a child reads its
                 // parent's world matrix from this same list, filled earlier in the loop. A root

@@ -312,7 +312,7 @@ namespace AvatarOnslaught
             if (Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode && gui.TrialTimeRanOut)
             {
                 Main.Graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
-                Main.Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                Main.Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
                 purchase.Draw(gameTime, spriteBatch, true);
 
                 Main.Graphics.GraphicsDevice.SetRenderTarget(0, null);
@@ -327,7 +327,7 @@ namespace AvatarOnslaught
             // DrawBackground takes it modulo the texture width.
             scroll += 15f * (float)gameTime.ElapsedGameTime.TotalSeconds;
             Main.Graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
-            Main.Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+            Main.Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
             spriteBatch.Begin();
             DrawBackground(new Vector2(scroll, 0f), spriteBatch, background);
             spriteBatch.End();
@@ -337,7 +337,7 @@ namespace AvatarOnslaught
             Main.Graphics.GraphicsDevice.SetRenderTarget(0, null);
 
             Main.Graphics.GraphicsDevice.SetRenderTarget(0, renderTargetFront);
-            Main.Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+            Main.Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
             spriteBatch.Begin();
             leftSandBagMenu.Draw(gameTime, spriteBatch);
             middleSandBagMenu.Draw(gameTime, spriteBatch);
@@ -360,7 +360,7 @@ namespace AvatarOnslaught
             // The score messages get their own target, which DrawNoBloom composites separately
             // from the main pass.
             Main.Graphics.GraphicsDevice.SetRenderTarget(0, renderTargetTop);
-            Main.Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+            Main.Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
             Main.scoreMessageDisplay.CustomDraw(gameTime);
             Main.liveScoreMessageDisplay.CustomDraw(gameTime);
 
@@ -426,7 +426,7 @@ namespace AvatarOnslaught
 
             for (int x = (int)cur_x; x < Main.ScreenSize.Width; x += texture.Width)
             {
-                spriteBatch.Draw(texture, new Vector2(x, scrollOffset.Y), new Color(255, 255, 255, 255));
+                spriteBatch.Draw(texture, new Vector2(x, scrollOffset.Y), Color.White);
             }
         }
 

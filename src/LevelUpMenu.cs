@@ -310,7 +310,7 @@ namespace AvatarOnslaught
 
             // Highlight row step is 34 pixels; the labels step by the font's LineSpacing, so the
             // two line up only when LineSpacing is 34.
-            if (!added) spriteBatch.Draw(white, pos + new Vector2(13, 80 + (selectedIndex * 34)), new Rectangle(0, 0, size.Width - 27, 33), new Color(0, 59, 89, 255));
+            if (!added) spriteBatch.Draw(white, pos + new Vector2(13, 80 + (selectedIndex * 34)), new Rectangle(0, 0, size.Width - 27, 33), blue);
 
             // Labels are right-aligned to x = 267 by subtracting their measured width.
             spriteBatch.DrawString(headerDesc, "Running Speed", this.pos + new Vector2(267 - (headerDesc.MeasureString("Running Speed").X), 80), Color.White);

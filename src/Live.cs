@@ -470,9 +470,9 @@ namespace AvatarOnslaught
                                
                             }
           
-                            // A lone 0 packet is NetworkState.requestAllScores, which asks the
-                            // receiver to send its scores back.
-                            packetWriter.Write(0);
+                            // A lone requestAllScores packet asks the receiver to send its scores
+                            // back.
+                            packetWriter.Write((int)NetworkState.requestAllScores);
                             gamer.SendData(packetWriter, SendDataOptions.ReliableInOrder);
 
                                 Message = "Notifying the HOST that you want all the scores";

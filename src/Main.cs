@@ -735,7 +735,7 @@ namespace AvatarOnslaught
             {
                 case GameState.Loading:
                     Graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
-                    Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                    Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
                     loadingMenu.Draw(gameTime, spriteBatch, true);
                     Graphics.GraphicsDevice.SetRenderTarget(0, null);
                     spriteBatch.Begin();
@@ -744,7 +744,7 @@ namespace AvatarOnslaught
                     break;
                 case GameState.Start:
                     Graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
-                    Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                    Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
                     // The flag tells the loading screen whether a controlling player has been
                     // chosen.
                     if (GameHelper.ControllingPlayer != null) loadingMenu.Draw(gameTime, spriteBatch, true); else loadingMenu.Draw(gameTime, spriteBatch, false);
@@ -756,7 +756,7 @@ namespace AvatarOnslaught
                     break;
                 case GameState.Menu:
                     Graphics.GraphicsDevice.SetRenderTarget(0, renderTarget);
-                    Graphics.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                    Graphics.GraphicsDevice.Clear(Color.TransparentBlack);
                     menuBackground.Draw(gameTime, spriteBatch);
                     Graphics.GraphicsDevice.SetRenderTarget(0, null);
                     if (renderTargetFront == null || renderTargetFront.IsContentLost)
@@ -765,7 +765,7 @@ namespace AvatarOnslaught
                            Graphics.GraphicsDevice.PresentationParameters.MultiSampleType, Graphics.GraphicsDevice.PresentationParameters.MultiSampleQuality, RenderTargetUsage.DiscardContents);
                     }
                     GraphicsDevice.SetRenderTarget(0, renderTargetFront);
-                    GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+                    GraphicsDevice.Clear(Color.TransparentBlack);
 
 
                     switch (CurrentMenu)

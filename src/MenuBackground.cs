@@ -89,7 +89,7 @@ namespace AvatarOnslaught
             // Tiles repeat until the screen width is covered, so there is no gap at either edge.
             for (int x = (int)xStart; x < Main.ScreenSize.Width; x += texture.Width)
             {
-                spriteBatch.Draw(texture, new Rectangle(x, (int)scrollOffset.Y, texture.Width, 1000), new Color(255, 255, 255, 255));
+                spriteBatch.Draw(texture, new Rectangle(x, (int)scrollOffset.Y, texture.Width, 1000), Color.White);
             }
         }
         public void DrawGrass(GameTime gameTime, SpriteBatch spriteBatch)

@@ -75,8 +75,8 @@ namespace AvatarOnslaught
             shadowModel.LoadContent(game);
             shadowModel.Scale = 5;
 
-            bonesWorldSpace = new List<Matrix>(AvatarRenderer.BonesPerAvatar);
-            for (int i = 0; i < AvatarRenderer.BonesPerAvatar; i++)
+            bonesWorldSpace = new List<Matrix>(AvatarRenderer.BoneCount);
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++)
             {
                 bonesWorldSpace.Add(Matrix.Identity);
             }
@@ -449,7 +449,7 @@ namespace AvatarOnslaught
 
             // Parents are processed before children, so each bone's parent world matrix is already
             // final when used.
-            for (int i = 0; i < AvatarRenderer.BonesPerAvatar; i++)
+            for (int i = 0; i < AvatarRenderer.BoneCount; i++)
             {
                 Matrix parentbone = (parents[i] != -1) ?
                 boneToUpdate[parents[i]] : renderer.World;

@@ -154,10 +154,10 @@ namespace AvatarOnslaught
  
 
                     // Draw message shadow
-                    spriteBatch.DrawString(font, message.Text, position, new Color(0, 0, 0, blending), 0f, new Vector2(0,0), 1f, SpriteEffects.None, 0f);
+                    spriteBatch.DrawString(font, message.Text, position, new Color(0, 0, 0, blending), 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
                     // Draw message
                     spriteBatch.DrawString(font, message.Text, position + new Vector2(1f), new Color(message.Color.R,
-                        message.Color.G, message.Color.B, blending), 0f, new Vector2(0, 0), 1f, SpriteEffects.None, 0f);
+                        message.Color.G, message.Color.B, blending), 0f, Vector2.Zero, 1f, SpriteEffects.None, 0f);
                 }
                 
 

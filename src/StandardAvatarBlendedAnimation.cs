@@ -19,10 +19,10 @@ namespace AvatarOnslaught
         }
 
         /// <summary>
-        /// 71 entries; the blend loop reads this many bones from both sources, so every animation
-        /// must supply at least 71 transforms.
+        /// AvatarRenderer.BoneCount entries; the blend loop reads this many bones from both sources,
+        /// so every animation must supply at least that many transforms.
         /// </summary>
-        Matrix[] avatarBones = new Matrix[71];
+        Matrix[] avatarBones = new Matrix[AvatarRenderer.BoneCount];
 
         public void Update(TimeSpan elapsedAnimationTime, IList<Matrix> dualAnim, List<int> bone)
         {

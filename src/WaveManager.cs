@@ -510,7 +510,7 @@ namespace AvatarOnslaught
 									bullet.isShooting = false;
 									Main.Splash.AddParticle(bullet.Position + new Vector3(0, 0.05f, -1), new Vector3(0.35f, 0.01f, 0));
 									Main.Splash.AddParticle(bullet.Position + new Vector3(0, 0.05f, -1), new Vector3(-0.35f, 0.01f, 0));
-									Main.Splash.AddParticle(bullet.Position + new Vector3(0, 0.05f, -1), new Vector3(0, 0, 0));
+									Main.Splash.AddParticle(bullet.Position + new Vector3(0, 0.05f, -1), Vector3.Zero);
 									break;
 								}
 								break;
@@ -546,7 +546,7 @@ namespace AvatarOnslaught
 								{
 									Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .5f), new Vector3(0.35f, 0.01f, 0));
 									Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .5f), new Vector3(-0.35f, 0.01f, 0));
-									Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .5f), new Vector3(0, 0, 0));
+									Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .5f), Vector3.Zero);
 									continue;
 								}
 							}
@@ -561,7 +561,7 @@ namespace AvatarOnslaught
 							enemies[x].Shoot(score);
 							Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .2f), new Vector3(0.35f, 0.01f, 0));
 							Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .2f), new Vector3(-0.35f, 0.01f, 0));
-							Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .2f), new Vector3(0, 0, 0));
+							Main.Splash.AddParticle(enemies[x].Position + new Vector3(0f, .5f, .2f), Vector3.Zero);
 							if (Settings.SFX)
 								sfxEnemyHit[GameHelper.Random.Next(sfxEnemyHit.Length)].Play();
 							// The multiplier goes up only on a kill that follows another kill

@@ -38,7 +38,7 @@ namespace AvatarOnslaught
                     break;
 
                 case backgroundColor.blue:
-                    backColor = new Color(0, 59, 89, 255);
+                    backColor = blue;
                     break;
 
             }
@@ -222,7 +222,7 @@ namespace AvatarOnslaught
                     scrollOffset = new Vector2(0, MathHelper.Lerp(0f, -((Main.Live.FriendsBest.Count - 16) * font.LineSpacing), scrollPos.Y / 300f));
             }
 
-            Color textColor = new Color(255, 255, 255, 255);
+            Color textColor = Color.White;
 
             float posY = (pos + new Vector2(100, 150 + font.LineSpacing * num) + scrollOffset).Y;
 

@@ -49,6 +49,7 @@ namespace Microsoft.Xna.Framework.Graphics
             get { return (byte)(packedValue >> 24); }
         }
 
+        public static Color TransparentBlack { get { return new Color(0, 0, 0, 0); } }
         public static Color White { get { return new Color(255, 255, 255, 255); } }
         public static Color Black { get { return new Color(0, 0, 0, 255); } }
         public static Color Red { get { return new Color(255, 0, 0, 255); } }

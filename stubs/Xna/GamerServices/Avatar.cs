@@ -50,7 +50,6 @@ namespace Microsoft.Xna.Framework.GamerServices
     public sealed class AvatarRenderer : IDisposable
     {
         public const int BoneCount = 71;
-        public const int BonesPerAvatar = 71;
 
         private static readonly ReadOnlyCollection<int> parentBones;
         private static readonly ReadOnlyCollection<Matrix> bindPose;
