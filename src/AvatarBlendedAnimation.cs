@@ -118,12 +118,11 @@ namespace AvatarOnslaught
             pos.X = MathHelper.Clamp(pos.X, -68f, 68f);
             pos.Y = MathHelper.Clamp(pos.Y, -38f, 40f);
             pos.Z = MathHelper.Clamp(pos.Z, -25f, 25f);
-            Matrix m = (Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(pos.X), MathHelper.ToRadians(pos.Y), MathHelper.ToRadians(pos.Z)));
 
             // Only the rotation is kept here; the translation of bone 19 is replaced by zero. The
             // next Update overwrites this slot, so this call must come after Update to show on
             // screen.
-            avatarBones[19] = m;
+            avatarBones[19] = Matrix.CreateFromYawPitchRoll(MathHelper.ToRadians(pos.X), MathHelper.ToRadians(pos.Y), MathHelper.ToRadians(pos.Z));
         }
 
         public void Update(TimeSpan elapsedAnimationTime)

@@ -25,7 +25,7 @@ namespace AvatarOnslaught
         /// <summary>
         /// Counts milliseconds since Shoot; it is reset there, so each throw gets its own hold.
         /// </summary>
-        private float delayShoot = 00.0f;
+        private float delayShoot = 0f;
 
         public Bullet() : base("Weapons/Balloon")
         {

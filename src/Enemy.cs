@@ -427,12 +427,12 @@ namespace AvatarOnslaught
                 byte alpha = (byte)MathHelper.Lerp(255, 0, fadeScoreUp.TransitionPosition);
                 spriteBatch.DrawString(font, strPoints, new Vector2
                     (screenPos.X - font.MeasureString(strPoints).X / 2, screenPos.Y - 50 - (fadeScoreUp.TransitionPosition * 30)),
-                    new Color((byte)0, (byte)0, (byte)0, alpha));
+                    new Color(0, 0, 0, alpha));
                 // The yellow copy is drawn 2 pixels down and to the right of the black one, so the
                 // black copy shows as a shadow along its top-left edges.
                 spriteBatch.DrawString(font, strPoints, new Vector2
                     (screenPos.X - font.MeasureString(strPoints).X / 2, screenPos.Y - 50 - (fadeScoreUp.TransitionPosition * 30)) + new Vector2(2, 2),
-                    new Color((byte)255, (byte)230, (byte)5, alpha));
+                    new Color(255, 230, 5, alpha));
                 spriteBatch.End();
                 // This runs only while TransitionPosition is below 1, so it can never see 1 and
                 // hit is not cleared here. The popup stops showing because of the < 1 check
@@ -512,7 +512,6 @@ namespace AvatarOnslaught
         private static void BonesToWorldSpace(AvatarRenderer renderer, ReadOnlyCollection<Matrix> bones, List<Matrix> boneToUpdate)
         {
             IList<Matrix> bindPose = renderer.BindPose;
-            IList<Matrix> animPose = bones;
             IList<int> parentBones = renderer.ParentBones;
             for (int i = 0; i < AvatarRenderer.BoneCount; i++)
             {
@@ -520,7 +519,7 @@ namespace AvatarOnslaught
                 // parent's world matrix from this same list, filled earlier in the loop. A root
                 // uses the renderer's World.
                 Matrix parentMatrix = (parentBones[i] == -1) ? renderer.World : boneToUpdate[parentBones[i]];
-                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(animPose[i], bindPose[i]), parentMatrix);
+                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(bones[i], bindPose[i]), parentMatrix);
             }
         }
 

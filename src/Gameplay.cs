@@ -461,13 +461,7 @@ namespace AvatarOnslaught
             if (vectorPoint2.Z < tmp.Z)
                 vectorPoint2.Z = tmp.Z;
 
-            BoundingBox value = new BoundingBox(
-
-                new Vector3(vectorPoint1.X, vectorPoint1.Y, vectorPoint1.Z),
-                new Vector3(vectorPoint2.X, vectorPoint2.Y, vectorPoint2.Z)
-            );
-
-            return value;
+            return new BoundingBox(vectorPoint1, vectorPoint2);
         }
     }
 }

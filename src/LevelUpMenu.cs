@@ -107,14 +107,14 @@ namespace AvatarOnslaught
                         menuSwoosh.Play();
                 }
 
-                if (Main.Input.IsNewButtonPress(Buttons.DPadDown, (PlayerIndex?)GameHelper.ControllingPlayer.Value))
+                if (Main.Input.IsNewButtonPress(Buttons.DPadDown, GameHelper.ControllingPlayer.Value))
                 {
                     selectedIndex++;
                     if (Settings.SFX)
                         menuSwoosh.Play();
                 }
 
-                if (Main.Input.IsNewButtonPress(Buttons.DPadUp, (PlayerIndex?)GameHelper.ControllingPlayer.Value))
+                if (Main.Input.IsNewButtonPress(Buttons.DPadUp, GameHelper.ControllingPlayer.Value))
                 {
                     if (Settings.SFX)
                         menuSwoosh.Play();
@@ -129,7 +129,7 @@ namespace AvatarOnslaught
                 if (selectedIndex > 4)
                     selectedIndex = 0;
 
-                if (Main.Input.IsNewButtonPress(Buttons.A, (PlayerIndex?)GameHelper.ControllingPlayer.Value))
+                if (Main.Input.IsNewButtonPress(Buttons.A, GameHelper.ControllingPlayer.Value))
                 {
                     switch (selectedIndex)
                     {
@@ -277,7 +277,7 @@ namespace AvatarOnslaught
             else
             {
                 // Closing sets isComplete, which the caller can read to continue.
-                if (Main.Input.IsNewButtonPress(Buttons.Start, (PlayerIndex?)GameHelper.ControllingPlayer.Value))
+                if (Main.Input.IsNewButtonPress(Buttons.Start, GameHelper.ControllingPlayer.Value))
                 {
                     isVisible = false;
                     isComplete = true;

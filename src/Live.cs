@@ -224,21 +224,21 @@ namespace AvatarOnslaught
                             networkScore.GamerTag = packetReader.ReadString();
                             networkScore.Points = packetReader.ReadInt32();
 
-                            WorldsBestNetworkList.Add(new Score(networkScore.GamerTag, networkScore.Points));
+                            WorldsBestNetworkList.Add(networkScore);
 
                             break;
                         case NetworkState.waveNo:
                             Message = "Received Wave No.";
                             
                             // The payload is the sender's wave number as an Int32.
-                            Main.LiveDisplayMessage.ShowMessage(sender.Gamertag + " just got to wave " + (int)packetReader.ReadInt32(), Color.Yellow);
+                            Main.LiveDisplayMessage.ShowMessage(sender.Gamertag + " just got to wave " + packetReader.ReadInt32(), Color.Yellow);
 
 
                             break;
 
                         case NetworkState.finalScore:
                             Message = "Final score";
-                            Main.LiveDisplayMessage.ShowMessage(sender.Gamertag + " posted a score of " + (int)packetReader.ReadInt32(), Color.DarkBlue);
+                            Main.LiveDisplayMessage.ShowMessage(sender.Gamertag + " posted a score of " + packetReader.ReadInt32(), Color.DarkBlue);
                             break;
                     }
                 }

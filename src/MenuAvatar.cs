@@ -67,7 +67,6 @@ namespace AvatarOnslaught
         private static void BonesToWorldSpace(AvatarRenderer renderer, ReadOnlyCollection<Matrix> bones, List<Matrix> boneToUpdate)
         {
             IList<Matrix> bindPoseBones = renderer.BindPose;
-            IList<Matrix> boneTransforms = bones;
             IList<int> parentBone = renderer.ParentBones;
 
             for (int i = 0; i < AvatarRenderer.BoneCount; ++i)
@@ -75,7 +74,7 @@ namespace AvatarOnslaught
                 // Root bones (parent -1) are attached to the renderer's world matrix.
                 Matrix parent = (parentBone[i] != -1) ? boneToUpdate[parentBone[i]] : renderer.World;
 
-                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(boneTransforms[i], bindPoseBones[i]), parent);
+                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(bones[i], bindPoseBones[i]), parent);
             }
         }
     }

@@ -83,8 +83,7 @@ namespace AvatarOnslaught
 
             for (int i = 0; i < sfxThrow.Length; i++)
             {
-                SoundEffect sound = game.Content.Load<SoundEffect>("SFX/Throw" + (i+1));
-                sfxThrow[i] = sound.CreateInstance();
+                sfxThrow[i] = game.Content.Load<SoundEffect>("SFX/Throw" + (i+1)).CreateInstance();
             }
 
             target = new ModelEntity("Weapons/Target");
@@ -444,7 +443,6 @@ namespace AvatarOnslaught
         {
             IList<Matrix> bindPose = renderer.BindPose;
 
-            IList<Matrix> bonesLocal = bones;
             IList<int> parents = renderer.ParentBones;
 
             // Parents are processed before children, so each bone's parent world matrix is already
@@ -453,7 +451,7 @@ namespace AvatarOnslaught
             {
                 Matrix parentbone = (parents[i] != -1) ?
                 boneToUpdate[parents[i]] : renderer.World;
-                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(bonesLocal[i], bindPose[i]), parentbone);
+                boneToUpdate[i] = Matrix.Multiply(Matrix.Multiply(bones[i], bindPose[i]), parentbone);
             }
         }
     }

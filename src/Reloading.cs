@@ -54,7 +54,7 @@ namespace AvatarOnslaught
 
                 // Each reload level-up cuts 0.25 seconds from the base time; for example, a base
                 // of 2 with 2 level-ups gives 1.5 seconds.
-                float time = (float)(ReloadTime - 0.25f * LevelUps.ReloadTime);
+                float time = ReloadTime - 0.25f * LevelUps.ReloadTime;
 
                 if (reloadTime >= time)
                 {
@@ -62,7 +62,7 @@ namespace AvatarOnslaught
                 }
 
                 // 240 pixels wide when full, inset 5 pixels inside the 250-wide window.
-                spriteBatch.Draw(white, pos + new Vector2(5, 5), new Rectangle(0, 0, (int)MathHelper.Lerp(0, 240, reloadTime / time), 20), new Color((byte)255, (byte)255, (byte)0, (byte)255));
+                spriteBatch.Draw(white, pos + new Vector2(5, 5), new Rectangle(0, 0, (int)MathHelper.Lerp(0, 240, reloadTime / time), 20), Color.Yellow);
                 spriteBatch.DrawString(font, "RELOADING", pos + new Vector2(57, -30) + new Vector2(1, 1), Color.Black);
                 spriteBatch.DrawString(font, "RELOADING", pos + new Vector2(57, -30), Color.White);
             }

@@ -45,11 +45,10 @@ namespace AvatarOnslaught
         {
             foreach (ModelMesh mesh in model.Meshes)
             {
-                foreach (Effect effect2 in mesh.Effects)
+                // The loop assumes every mesh effect is a BasicEffect; any other effect type
+                // throws.
+                foreach (BasicEffect effect in mesh.Effects)
                 {
-                    // The cast assumes every mesh effect is a BasicEffect; any other effect type
-                    // throws.
-                    BasicEffect effect = (BasicEffect)effect2;
                     if (beingHit)
                     {
                         effect.Texture = splash;

@@ -41,8 +41,7 @@ namespace AvatarOnslaught
             font = game.Content.Load<SpriteFont>("Fonts/ArialSmall");
             repair = new Pulse(game, "GUI/Repair", TimeSpan.FromSeconds(1f), 0.95f, 1f);
 
-            SoundEffect sfxRepairSoundEffect = game.Content.Load<SoundEffect>("SFX/Repair_Sand_Bag");
-            sfxRepair = sfxRepairSoundEffect.CreateInstance();
+            sfxRepair = game.Content.Load<SoundEffect>("SFX/Repair_Sand_Bag").CreateInstance();
 
             base.LoadContent(game);
         }

@@ -83,8 +83,7 @@ namespace AvatarOnslaught
         /// </summary>
         public override void Draw(GameTime gameTime, SpriteBatch spriteBatch)
         {
-            long ticks = (long)(animSpeed * gameTime.ElapsedGameTime.Ticks);
-            TimeSpan animationTime = new TimeSpan(ticks);
+            TimeSpan animationTime = new TimeSpan((long)(animSpeed * gameTime.ElapsedGameTime.Ticks));
 
 
 

@@ -136,7 +136,7 @@ namespace AvatarOnslaught
             {
                 // Only scores from other gamertags are checked against the signed-in player's
                 // friends; break stops at the first match.
-                var friends = (Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].GetFriends());
+                var friends = Gamer.SignedInGamers[GameHelper.ControllingPlayer.Value].GetFriends();
 
                 foreach (var friend in friends)
                 {

@@ -290,20 +290,16 @@ namespace AvatarOnslaught
 			levelUpMenu.LoadContent(game);
 			for (int x = 0; x < sfxHit.Length; x++)
 			{
-				SoundEffect e = game.Content.Load<SoundEffect>("SFX/Splash" + (x + 1));
-				sfxHit[x] = e.CreateInstance();
+				sfxHit[x] = game.Content.Load<SoundEffect>("SFX/Splash" + (x + 1)).CreateInstance();
 			}
 			for (int x = 0; x < sfxEnemyHit.Length; x++)
 			{
 				// The asset names are built from the index, so the array length must match the
 				// number of dirt clips, which are numbered from 01.
-				SoundEffect e = game.Content.Load<SoundEffect>("SFX/fs_general_dirt_0" + (x + 1));
-				sfxEnemyHit[x] = e.CreateInstance();
+				sfxEnemyHit[x] = game.Content.Load<SoundEffect>("SFX/fs_general_dirt_0" + (x + 1)).CreateInstance();
 			}
-			SoundEffect breach = game.Content.Load<SoundEffect>("SFX/Breach_Line");
-			breachLine = breach.CreateInstance();
-			SoundEffect sandbag = game.Content.Load<SoundEffect>("SFX/fs_general_dirt_02");
-			sfxSandBag = sandbag.CreateInstance();
+			breachLine = game.Content.Load<SoundEffect>("SFX/Breach_Line").CreateInstance();
+			sfxSandBag = game.Content.Load<SoundEffect>("SFX/fs_general_dirt_02").CreateInstance();
 			smokeGranade = new SmokeGranade();
 			smokeGranade.LoadContent(game);
 		}

@@ -39,8 +39,8 @@ namespace AvatarOnslaught.Particles
             // Negative Y gravity pulls the particles back down after their small upward launch.
             settings.Gravity = new Vector3(0, -.65f, 0);
 
-            settings.MinColor = new Color(Color.LightBlue.R, Color.LightBlue.G, Color.LightBlue.B, (byte)200);
-            settings.MaxColor = new Color(Color.LightBlue.R, Color.LightBlue.G, Color.LightBlue.B, (byte)255);
+            settings.MinColor = new Color(Color.LightBlue.R, Color.LightBlue.G, Color.LightBlue.B, 200);
+            settings.MaxColor = new Color(Color.LightBlue.R, Color.LightBlue.G, Color.LightBlue.B, 255);
 
             settings.MinStartSize = .25f;
             settings.MaxStartSize = .5f;
