@@ -179,7 +179,7 @@ namespace AvatarOnslaught
             int counter = 0;
           
            
-            foreach (MenuItems text in menuItems)
+            foreach (MenuItems menuItem in menuItems)
             {
                 
                 if (counter == selectedIndex)
@@ -187,13 +187,13 @@ namespace AvatarOnslaught
                     // A lowercase black copy one pixel up and to the left acts as a drop shadow.
                     // The selected item's white text is also nudged one pixel down and to the
                     // right.
-                    spriteBatch.DrawString(font, text.Name.ToLower(), new Vector2(100, 133 + (font.LineSpacing * (counter)))- new Vector2(1), Color.Black);
-                    spriteBatch.DrawString(font, text.Name, new Vector2(100, 133 + (font.LineSpacing * (counter))) + new Vector2(1), Color.White);
+                    spriteBatch.DrawString(font, menuItem.Name.ToLower(), new Vector2(100, 133 + (font.LineSpacing * (counter)))- new Vector2(1), Color.Black);
+                    spriteBatch.DrawString(font, menuItem.Name, new Vector2(100, 133 + (font.LineSpacing * (counter))) + new Vector2(1), Color.White);
                 }
                 else
                 {
-                    spriteBatch.DrawString(font, text.Name.ToLower(), new Vector2(100, 133 + (font.LineSpacing * (counter)))- new Vector2(1), Color.Black);
-                    spriteBatch.DrawString(font, text.Name, new Vector2(100, 133 + (font.LineSpacing * (counter))), new Color(127, 0, 0));
+                    spriteBatch.DrawString(font, menuItem.Name.ToLower(), new Vector2(100, 133 + (font.LineSpacing * (counter)))- new Vector2(1), Color.Black);
+                    spriteBatch.DrawString(font, menuItem.Name, new Vector2(100, 133 + (font.LineSpacing * (counter))), new Color(127, 0, 0));
                 }
                 counter++;
 
